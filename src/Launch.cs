@@ -44,7 +44,7 @@ internal sealed class DelayedLauncher
 	{
 	}
 
-	private static void LaunchDelayed(string[] args)
+	private static void Main(string[] args)
 	{
 		Thread.Sleep(3000);
 		Process.Start(args[2]);
@@ -780,4 +780,7 @@ internal sealed class KeyValidator
 internal sealed class KeyCodeTable
 {
 	internal static Dictionary<string, int> keyCodeMap;
+}
+internal enum e
+{
 }
