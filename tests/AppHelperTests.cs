@@ -121,6 +121,12 @@ public class AppHelperTests
 	}
 
 	[Fact]
+	public void IsNotBeingDebugged()
+	{
+		Assert.False(AppHelper.IsBeingDebugged());
+	}
+
+	[Fact]
 	public void ProtectedAndEncodedTextComeBack()
 	{
 		string protectedText = AppHelper.ProtectString("a secret");
