@@ -29,7 +29,7 @@ public class AppHelperTests
 	{
 		Assert.NotEqual(string.Empty, AppHelper.GetAppTitle());
 		Assert.NotEqual(string.Empty, AppHelper.GetMutexName());
-		Assert.Equal(4, AppHelper.primaryPaths.Length);
+		Assert.DoesNotContain(string.Empty, AppHelper.primaryPaths);
 		Assert.False(AppHelper.IsRunningFromRemovable());
 		Assert.True(Directory.Exists(WorkFolder()));
 		Assert.Equal(Path.GetFullPath(WorkFolder()), Path.GetFullPath(AppHelper.workPaths[1]).TrimEnd('/'));
