@@ -529,6 +529,7 @@ internal static class AppHelper
 			{
 				StreamReader streamReader = new StreamReader(AppHelper.workPaths[1] + ResourceStrings.GetString(-2041104217));
 				string text = streamReader.ReadLine();
+				streamReader.Close();
 				intPtr = (IntPtr)int.Parse(text);
 			}
 			TraceMessage(intPtr.ToString());
