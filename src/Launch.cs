@@ -463,7 +463,7 @@ internal static class AppHelper
 		return -1;
 	}
 
-	public static void SelectEntry(e entry, int entryVariant)
+	public static void SelectEntry(Product entry, int entryVariant)
 	{
 		productId = (int)entry;
 		variant = entryVariant;
@@ -782,6 +782,6 @@ internal sealed class KeyCodeTable
 {
 	internal static Dictionary<string, int> keyCodeMap;
 }
-internal enum e
+internal enum Product
 {
 }

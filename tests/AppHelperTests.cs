@@ -16,7 +16,7 @@ public class AppHelperTests
 	{
 		Directory.CreateDirectory(appData);
 		Environment.SetEnvironmentVariable("APPDATA", appData);
-		AppHelper.SelectEntry((e)3, 0);
+		AppHelper.SelectEntry((Product)3, 0);
 	}
 
 	private static string WorkFolder()
