@@ -93,8 +93,7 @@ internal static class ResourceStrings
 				{
 					sharedKey = reader.ReadBytes(headerLength);
 				}
-				Assembly assembly = executingAssembly;
-				AssemblyName name = assembly.GetName();
+				AssemblyName name = executingAssembly.GetName();
 				publicKeyToken = name.GetPublicKeyToken();
 				if (publicKeyToken != null && publicKeyToken.Length == 0)
 				{
@@ -255,8 +254,7 @@ internal static class AppHelper
 
 	public static string GetKeyName(Keys key)
 	{
-		Keys keys = key;
-		switch (keys)
+		switch (key)
 		{
 		case Keys.A:
 			return ResourceStrings.GetString(-2041103889);
@@ -337,8 +335,7 @@ internal static class AppHelper
 
 	public static int GetKeyCode(string keyName)
 	{
-		string key = keyName;
-		if (key != null)
+		if (keyName != null)
 		{
 			if (KeyCodeTable.keyCodeMap == null)
 			{
@@ -381,7 +378,7 @@ internal static class AppHelper
 				dictionary.Add(ResourceStrings.GetString(-2041104137), 35);
 				KeyCodeTable.keyCodeMap = dictionary;
 			}
-			if (KeyCodeTable.keyCodeMap.TryGetValue(key, out int value))
+			if (KeyCodeTable.keyCodeMap.TryGetValue(keyName, out int value))
 			{
 				switch (value)
 				{
@@ -518,24 +515,24 @@ internal static class AppHelper
 		try
 		{
 			Process[] processesByName = Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName);
-			int num = 0;
-			if ((int)processesByName[num].MainWindowHandle == 0)
+			int index = 0;
+			if (processesByName[index].MainWindowHandle == IntPtr.Zero)
 			{
-				num = 1;
+				index = 1;
 			}
-			IntPtr intPtr = processesByName[num].MainWindowHandle;
-			TraceMessage(intPtr.ToString());
-			if (intPtr == IntPtr.Zero)
+			IntPtr handle = processesByName[index].MainWindowHandle;
+			TraceMessage(handle.ToString());
+			if (handle == IntPtr.Zero)
 			{
 				StreamReader streamReader = new StreamReader(AppHelper.workPaths[1] + ResourceStrings.GetString(-2041104217));
 				string text = streamReader.ReadLine();
 				streamReader.Close();
-				intPtr = (IntPtr)int.Parse(text);
+				handle = (IntPtr)int.Parse(text);
 			}
-			TraceMessage(intPtr.ToString());
-			SetForegroundWindow(intPtr);
-			ShowWindow(intPtr, 8);
-			ShowWindow(intPtr, 9);
+			TraceMessage(handle.ToString());
+			SetForegroundWindow(handle);
+			ShowWindow(handle, 8);
+			ShowWindow(handle, 9);
 		}
 		catch (Exception)
 		{
@@ -635,8 +632,7 @@ internal static class AppHelper
 	public static string DecodeBase64Ascii(string text)
 	{
 		byte[] bytes = Convert.FromBase64String(text);
-		string @string = Encoding.ASCII.GetString(bytes);
-		return @string;
+		return Encoding.ASCII.GetString(bytes);
 	}
 
 	public static string ProtectString(string text)
