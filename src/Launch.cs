@@ -383,77 +383,77 @@ internal static class AppHelper
 				switch (value)
 				{
 				case 0:
-					return 65;
+					return (int)Keys.A;
 				case 1:
-					return 66;
+					return (int)Keys.B;
 				case 2:
-					return 67;
+					return (int)Keys.C;
 				case 3:
-					return 68;
+					return (int)Keys.D;
 				case 4:
-					return 69;
+					return (int)Keys.E;
 				case 5:
-					return 70;
+					return (int)Keys.F;
 				case 6:
-					return 71;
+					return (int)Keys.G;
 				case 7:
-					return 72;
+					return (int)Keys.H;
 				case 8:
-					return 73;
+					return (int)Keys.I;
 				case 9:
-					return 74;
+					return (int)Keys.J;
 				case 10:
-					return 75;
+					return (int)Keys.K;
 				case 11:
-					return 76;
+					return (int)Keys.L;
 				case 12:
-					return 77;
+					return (int)Keys.M;
 				case 13:
-					return 78;
+					return (int)Keys.N;
 				case 14:
-					return 79;
+					return (int)Keys.O;
 				case 15:
-					return 80;
+					return (int)Keys.P;
 				case 16:
-					return 81;
+					return (int)Keys.Q;
 				case 17:
-					return 82;
+					return (int)Keys.R;
 				case 18:
-					return 83;
+					return (int)Keys.S;
 				case 19:
-					return 84;
+					return (int)Keys.T;
 				case 20:
-					return 85;
+					return (int)Keys.U;
 				case 21:
-					return 86;
+					return (int)Keys.V;
 				case 22:
-					return 87;
+					return (int)Keys.W;
 				case 23:
-					return 88;
+					return (int)Keys.X;
 				case 24:
-					return 89;
+					return (int)Keys.Y;
 				case 25:
-					return 90;
+					return (int)Keys.Z;
 				case 26:
-					return 48;
+					return (int)Keys.D0;
 				case 27:
-					return 49;
+					return (int)Keys.D1;
 				case 28:
-					return 50;
+					return (int)Keys.D2;
 				case 29:
-					return 51;
+					return (int)Keys.D3;
 				case 30:
-					return 52;
+					return (int)Keys.D4;
 				case 31:
-					return 53;
+					return (int)Keys.D5;
 				case 32:
-					return 54;
+					return (int)Keys.D6;
 				case 33:
-					return 55;
+					return (int)Keys.D7;
 				case 34:
-					return 56;
+					return (int)Keys.D8;
 				case 35:
-					return 57;
+					return (int)Keys.D9;
 				}
 			}
 		}
